@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour
         StartCoroutine(RunFadeMusic(0f, duration));
     }
 
-    public void FadeMusicIn(float duration)
+    public void FadeMusicIn(float duration = 2f)
     {
         StartCoroutine(RunFadeMusic(_musicNormalVolume, duration));
     }

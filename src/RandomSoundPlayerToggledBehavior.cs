@@ -29,7 +29,7 @@ public class RandomSoundPlayerToggledBehavior: ToggledBehavior
     private void NextDelay()
     {
         float delay;
-        if (DelayMode == SoundPlayerMode.Fixed)
+        if (DelayMode == SoundPlayerMode.FixedRate)
         {
             delay = Delay;
         } else if (DelayMode == SoundPlayerMode.RandomizedRate)
