@@ -299,6 +299,22 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A new object's serialized arrays start empty, as Unity's serializer leaves them.
+        /// </summary>
+        internal static T WithEmptyArrays<T>(T target) where T : Object
+        {
+            for (var type = target.GetType(); type != typeof(Object); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(Declared).Where(f => IsSerialized(f) && f.FieldType.IsArray && f.GetValue(target) == null))
+                {
+                    field.SetValue(target, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+                }
+            }
+
+            return target;
+        }
+
         private static object Remap(object value, Dictionary<Object, Object> clones)
         {
             if (value is Object o && clones.TryGetValue(o, out var clone))

@@ -76,7 +76,7 @@ namespace UnityEngine
                 }
             }
 
-            var component = Attach((Component)Activator.CreateInstance(type, true));
+            var component = Attach(Engine.WithEmptyArrays((Component)Activator.CreateInstance(type, true)));
             Engine.Wake(this);
             return component;
         }
@@ -219,7 +219,7 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var instance = (T)Activator.CreateInstance(typeof(T), true);
+            var instance = Engine.WithEmptyArrays((T)Activator.CreateInstance(typeof(T), true));
             instance.name = typeof(T).Name;
             return instance;
         }
