@@ -43,10 +43,11 @@ public class AnimationSequence : MonoBehaviour
             return;
         }
 
-        // _initial is never cleared. Once started, every frame calls NextState, so each state
-        // lasts one frame and CurrentStateComplete is never consulted.
+        // _initial is cleared once the first state has started, so each later state waits for
+        // CurrentStateComplete.
         if (_initial || CurrentStateComplete())
         {
+            _initial = false;
             NextState();
         }
     }

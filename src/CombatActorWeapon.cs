@@ -63,12 +63,11 @@ public class CombatActorWeapon : MonoBehaviour
 			// Only layer 0 is checked.
 			var animatorState = GetAnimatorState();
 
-			// This returns on every frame the attack state is current, so the normalizedTime check
-			// below only runs once the animator is in another state.
+			// The normalizedTime check below runs while the attack state plays, so damage lands at
+			// _damageTime within it.
 			if (animatorState.IsName(_attackAnimationName))
 			{
 				_enteredAttackAnimation = true;
-				return;
 			}
 
 			// Requires the attack state to have been entered first, so frames before the trigger

@@ -9,9 +9,8 @@ public static class CoroutineRunner
     /// </summary>
     public static IEnumerator LerpTime(float duration, Action<float> lerpAction, float resolution = 0.02f)
     {
-        // The loop ends before i reaches duration, so the action never receives 1.0. Callers must
-        // set the final value themselves. For example, 3 s at 0.01 gives a last value of about
-        // 0.997.
+        // The loop ends before i reaches duration, so the action gets 1.0 once after it and the
+        // final value is always set.
         for (float i = 0; i < duration; i += resolution)
         {
             var percentDone = i / duration;
@@ -22,6 +21,8 @@ public static class CoroutineRunner
             // time beyond duration.
             yield return new WaitForSeconds(resolution);
         }
+
+        lerpAction.Invoke(1f);
     }
 
     public static IEnumerator LerpFloat(float duration, float initial, float target, Action<float> setFloat, float resolution = 0.02f)

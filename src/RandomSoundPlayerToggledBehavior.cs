@@ -60,9 +60,10 @@ public class RandomSoundPlayerToggledBehavior: ToggledBehavior
 
     private AudioClip NextClip()
     {
-        // Excluding the last clip from a one-clip package leaves an empty array, so Random returns
-        // null and a null clip gets played.
-        return Sounds.Clips.Where(c => _lastClip == null || _lastClip != c).ToArray().Random();
+        // Excluding the last clip from a one-clip package leaves nothing, so the whole package is
+        // picked from and the one clip repeats.
+        var clips = Sounds.Clips.Where(c => _lastClip == null || _lastClip != c).ToArray();
+        return (clips.Length > 0 ? clips : Sounds.Clips).Random();
     }
 
     private bool PlayerInPlayableState()
