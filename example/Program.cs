@@ -69,7 +69,8 @@ public static class Program
     {
         var player = level.Game.Player;
         var flags = Enum.GetValues<GameStateFlags>().Where(level.Game.IsGameFlagSet);
-        var status = $"screen: player {player.transform.position} facing {player.GetComponent<WalkingActor>().Facing} health {player.Health}";
+        var status = $"screen: player {player.transform.position} facing {player.GetComponent<WalkingActor>().Facing} health {player.Health}"
+            + $"{(player.HealthVisible ? " shown" : "")} weapon {player.GetComponent<CombatActor>().CurrentWeapon.Identifier}";
         if (level.Boss != null && level.Boss.gameObject.activeSelf)
         {
             status += $" | boss health {level.BossHealth.Health}";

@@ -10,7 +10,7 @@ public class PlayerSystemsTestController : InputTarget
 
     private void Start()
     {
-        
+        Player = GameController.Instance.Player;
     }
 
     private void Update()
