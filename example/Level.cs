@@ -20,6 +20,7 @@ public class Level
     public GameObject MonkLaugh;
     public GameObject MonkHalo;
     public InteractiveObjectSequence Shrine;
+    public GameObject Flame;
     public Transform Crystal;
     public Transform Sword;
     public GameObject[] Candles;
@@ -207,8 +208,8 @@ public class Level
             .AddState("shrine-dead", "Die", 1);
         Shrine = shrine.AddComponent<InteractiveObjectSequence>();
 
-        var flame = Make("Flame", 0, 1, 0, shrine.transform);
-        flame.AddComponent<SpriteRenderer>();
+        Flame = Make("Flame", 0, 1, 0, shrine.transform);
+        Flame.AddComponent<SpriteRenderer>();
         var mouth = Make("Mouth", 0, 0.3f, 0, shrine.transform);
         mouth.AddComponent<SpriteRenderer>();
         var glow = Make("GlowLight", 0, 0, 0, shrine.transform).AddComponent<Light>();
@@ -239,7 +240,7 @@ public class Level
         Engine.Set(mouthOpen, "_mouth", mouth.transform);
         Engine.Set(mouthOpen, "_mouthTargetPosition", Make("MouthTarget", 0, -0.7f, 0, shrine.transform).transform);
         Engine.Set(mouthOpen, "_crystal", Crystal);
-        Engine.Set(mouthOpen, "_flameContainer", flame.transform);
+        Engine.Set(mouthOpen, "_flameContainer", Flame.transform);
 
         var giveSword = Make("GiveSword", 0, 0, 0, shrine.transform).AddComponent<GiveSwordInteraction>();
         giveSword.gameObject.AddComponent<AudioSource>();
@@ -310,7 +311,7 @@ public class Level
         boss.layer = LayerMask.NameToLayer("Enemy");
         boss.AddComponent<SpriteRenderer>();
         var body = boss.AddComponent<Rigidbody2D>();
-        body.mass = 3;
+        body.mass = 1;
         body.drag = 4;
         body.constraints = RigidbodyConstraints2D.FreezePositionY;
         boss.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 2);
@@ -326,7 +327,7 @@ public class Level
 
         var walking = boss.AddComponent<WalkingActor>();
         walking.MaxWalkSpeed = 1.5f;
-        walking.WalkForce = 20;
+        walking.WalkForce = 8;
         var pattern = ScriptableObject.CreateInstance<WalkPattern>();
         pattern.RandomizationFactor = 0.2f;
         pattern.States = new[]
