@@ -84,27 +84,29 @@ namespace UnityEngine
                 velocity.y = 0;
             }
 
+            Move(new Vector2(velocity.x * dt, 0), solids);
+            Move(new Vector2(0, velocity.y * dt), solids);
+        }
+
+        /// <summary>
+        /// Moves along one axis; a body that runs into a solid collider stops at its face, and its
+        /// velocity on that axis becomes 0.
+        /// </summary>
+        private void Move(Vector2 delta, List<BoxCollider2D> solids)
+        {
+            transform.position = transform.position + (Vector3)delta;
             var box = GetComponent<BoxCollider2D>();
-            var position = transform.position;
-            position.x += velocity.x * dt;
-            transform.position = position;
-            var wall = solids.FirstOrDefault(s => box != null && velocity.x != 0 && box.Overlaps(s));
-            if (wall != null)
+            var solid = solids.FirstOrDefault(s => box != null && (delta.x != 0 || delta.y != 0) && box.Overlaps(s));
+            if (solid == null)
             {
-                position.x += velocity.x > 0 ? wall.min.x - box.max.x : wall.max.x - box.min.x;
-                velocity.x = 0;
-                transform.position = position;
+                return;
             }
 
-            position.y += velocity.y * dt;
-            transform.position = position;
-            var floor = solids.FirstOrDefault(s => box != null && velocity.y != 0 && box.Overlaps(s));
-            if (floor != null)
-            {
-                position.y += velocity.y > 0 ? floor.min.y - box.max.y : floor.max.y - box.min.y;
-                velocity.y = 0;
-                transform.position = position;
-            }
+            var back = new Vector2(
+                delta.x > 0 ? solid.min.x - box.max.x : delta.x < 0 ? solid.max.x - box.min.x : 0,
+                delta.y > 0 ? solid.min.y - box.max.y : delta.y < 0 ? solid.max.y - box.min.y : 0);
+            transform.position = transform.position + (Vector3)back;
+            velocity = delta.x != 0 ? new Vector2(0, velocity.y) : new Vector2(velocity.x, 0);
         }
     }
 
