@@ -1,3 +1,4 @@
+// The host: builds what the Unity scene held, as the engine's scene loading does.
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,4 @@
+// The host: does the Unity engine's part of starting the game, feeding keys and showing what it shows.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
