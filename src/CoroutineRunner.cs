@@ -9,7 +9,7 @@ public static class CoroutineRunner
     /// </summary>
     public static IEnumerator LerpTime(float duration, Action<float> lerpAction, float resolution = 0.02f)
     {
-        // The loop ends before i reaches duration, so the action gets 1.0 once after it and the
+        // The loop stops short of duration, so the action is given 1.0 once after it and the
         // final value is always set.
         for (float i = 0; i < duration; i += resolution)
         {
