@@ -191,7 +191,7 @@ namespace UnityEngine
             MonoBehaviour[] pending;
             while ((pending = Live<MonoBehaviour>().Where(b => !b.started && b.enabled).ToArray()).Length > 0)
             {
-                foreach (var behaviour in pending.Where(b => !b.started))
+                foreach (var behaviour in pending.Where(b => b.live && b.enabled))
                 {
                     behaviour.started = true;
                     SendMessage(behaviour, "Start");
