@@ -286,8 +286,9 @@ public class Level
 
         var banner = Make("Banner", 2, 2.5f);
         Banner = banner.AddComponent<Animator>();
-        Engine.Set(banner.AddComponent<SetAnimatorBoolOnce>(), "_boolName", "wave");
-        Engine.Set(banner.GetComponent<SetAnimatorBoolOnce>(), "_value", true);
+        var setOnce = banner.AddComponent<SetAnimatorBoolOnce>();
+        Engine.Set(setOnce, "_boolName", "wave");
+        Engine.Set(setOnce, "_value", true);
 
         Sky = Make("Sky", 0, 5, 20).transform;
         Sky.gameObject.AddComponent<SpriteRenderer>();

@@ -96,7 +96,7 @@ namespace UnityEngine
         {
             transform.position = transform.position + (Vector3)delta;
             var box = GetComponent<BoxCollider2D>();
-            var solid = solids.FirstOrDefault(s => box != null && (delta.x != 0 || delta.y != 0) && box.Overlaps(s));
+            var solid = box == null || delta.x == 0 && delta.y == 0 ? null : solids.FirstOrDefault(box.Overlaps);
             if (solid == null)
             {
                 return;
