@@ -74,6 +74,7 @@ public class GameController : MonoBehaviour
     public Player Player => _currentPlayer;
 
     private float _musicNormalVolume;
+    private Coroutine _musicFade;
 
     /// <summary>
     /// This simple little function kicks off the initialization sequence and spawns the player prefab and
@@ -216,9 +217,12 @@ public class GameController : MonoBehaviour
 
     public void TransitionTimeScale(float targetScale, float timeToScale)
     {
-        // The current step is captured here. If a transition starts before another finishes, the
-        // mid-transition step is captured as the original instead.
-        _originalTimeScaleStep = Time.fixedDeltaTime;
+        // The step is captured only when no transition runs, so a transition started before another
+        // finishes keeps the true original.
+        if (_currentTimeScaleChange == null)
+        {
+            _originalTimeScaleStep = Time.fixedDeltaTime;
+        }
         _startingTimeScale = Time.timeScale;
         _targetTimeScale = targetScale;
         _currentTimeScaleChange = new TimeGate(timeToScale);
@@ -252,7 +256,7 @@ public class GameController : MonoBehaviour
     {
         // In game over scenario when this triggers we need to kill this coroutine which is only that one and not really
         // generalized but what the hell
-        StopCoroutine("RunFadeMusic");
+        StopMusicFade();
         
         // we have to do this to ensure we don't fade it out when we change music don't ask
         _musicPlayer.volume = _musicNormalVolume;
@@ -337,12 +341,25 @@ public class GameController : MonoBehaviour
 
     public void FadeMusicOut(float duration)
     {
-        StartCoroutine(RunFadeMusic(0f, duration));
+        StopMusicFade();
+        _musicFade = StartCoroutine(RunFadeMusic(0f, duration));
     }
 
     public void FadeMusicIn(float duration = 2f)
     {
-        StartCoroutine(RunFadeMusic(_musicNormalVolume, duration));
+        StopMusicFade();
+        _musicFade = StartCoroutine(RunFadeMusic(_musicNormalVolume, duration));
+    }
+
+    /// <summary>
+    /// One fade runs at a time: a new fade or track replaces the running one.
+    /// </summary>
+    private void StopMusicFade()
+    {
+        if (_musicFade != null)
+        {
+            StopCoroutine(_musicFade);
+        }
     }
 
     private IEnumerator RunFadeMusic(float targetVolume, float duration)

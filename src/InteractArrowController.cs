@@ -10,12 +10,17 @@ public class InteractArrowController : MonoBehaviour {
   }
 
   public void Show() {
-    // Already visible: Hide's trigger is set first, then Show's.
+    // Already visible: the trigger is not set again, so the animation is not restarted.
     if (_visble) {
-      Hide();
+      return;
     }
     _visble = true;
     _animator.SetTrigger("Show");
+  }
+
+  void OnDisable() {
+    // The animator returns to its default state while inactive, so Show must set its trigger again.
+    _visble = false;
   }
 
   public void Hide() {

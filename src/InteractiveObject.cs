@@ -17,9 +17,10 @@ public abstract class InteractiveObject : MonoBehaviour
 
     private void Start()
     {
-        // Keeps the notify list non-null. Start can run after a sequence has already registered
-        // its list and then wipe it, so the completion loop also guards against null.
-        _notifyWhenComplete = new InteractiveObject[0];
+        // Keeps the notify list non-null without wiping a list that a sequence has already
+        // registered. A subclass's own Start hides this one, so the completion loop also guards
+        // against null.
+        _notifyWhenComplete ??= new InteractiveObject[0];
     }
 
     public bool CanInteract()

@@ -24,13 +24,16 @@ public class InteractiveObjectSequence: InteractiveObject
     protected override void StartInteraction(InteractingActor source)
     {
         // LastOrDefault means the last entry that can currently interact is the one started, not
-        // the first. If none qualifies, the interaction is never completed here and stays in
-        // progress.
+        // the first. If none qualifies, the interaction completes at once.
         var firstItem = _sequence.LastOrDefault(i => i.CanInteract());
         if (firstItem != null)
         {
             Debug.Log($"Interacting with {firstItem.name}");
             firstItem.TryInteract(source);
+        }
+        else
+        {
+            NotifyInteractionComplete();
         }
     }
 }

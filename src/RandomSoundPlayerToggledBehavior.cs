@@ -76,8 +76,7 @@ public class RandomSoundPlayerToggledBehavior: ToggledBehavior
     {
         if (_shouldPlay && PlayerInPlayableState())
         {
-            // The timer is not reset after firing. The next clip follows as soon as the remaining
-            // gate time elapses, depending on TimeGate's carry-over.
+            // A new delay is drawn each time a clip fires.
             _clipDelay.Update(Time.deltaTime);
             if (_clipDelay.TryTakeElapsed())
             {
@@ -89,6 +88,7 @@ public class RandomSoundPlayerToggledBehavior: ToggledBehavior
                 _audio.clip = NextClip();
                 _audio.Play();
                 _lastClip = _audio.clip;
+                NextDelay();
             }
         }
     }

@@ -35,8 +35,8 @@ public class WalkingActor : MonoBehaviour
         _body = GetComponent<Rigidbody2D>();
     }
 
-    // Update is called once per frame
-    void Update()
+    // FixedUpdate is called once per physics step
+    void FixedUpdate()
     {
         if (_frozen)
         {

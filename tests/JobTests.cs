@@ -80,6 +80,7 @@ public class JobTests
         var arrow = CurrentPlayer.GetComponentInChildren<InteractArrowController>();
         var bubble = CurrentPlayer.GetComponentInChildren<SpeechBubbleController>();
         Assert.True(InState(arrow, "arrow-shown"));
+        Assert.True(arrow.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime > 0.1f);
 
         Tap(KeyCode.UpArrow);
         Assert.True(InState(bubble, "speech-bubble-opening"));
@@ -88,6 +89,7 @@ public class JobTests
         Assert.Equal(1, Played("monk-voice"));
         Run(2);
         Assert.True(InState(bubble, "speech-bubble-closed"));
+        Assert.True(InState(arrow, "arrow-shown"));
     }
 
     [Fact]
@@ -132,9 +134,12 @@ public class JobTests
     [Fact]
     public void J7_TheShrineGivesTheSwordWhichIsEquippedAndShownWithItsHelpText()
     {
-        var level = Start(GameStateFlags.GotCrystal);
+        var level = Start();
         Run(5.1f);
         Hold(KeyCode.RightArrow, 1.6f);
+        Tap(KeyCode.UpArrow);
+        RunUntil(() => level.Game.IsGameFlagSet(GameStateFlags.GotCrystal), 35);
+        Run(3);
         Tap(KeyCode.UpArrow);
         Run(22);
 
@@ -144,6 +149,11 @@ public class JobTests
         Assert.Equal(1, Played("got-sword"));
         Assert.Equal("Left ctrl to swing your sword", level.HelpText.text);
         Assert.InRange(level.HelpText.transform.localPosition.x, -8, 7);
+
+        // Both scenes are done: using the shrine again releases the player at once.
+        var arrow = CurrentPlayer.GetComponentInChildren<InteractArrowController>();
+        Tap(KeyCode.UpArrow);
+        Assert.True(InState(arrow, "arrow-shown"));
     }
 
     [Fact]
@@ -191,6 +201,7 @@ public class JobTests
         RunUntil(() => InState(level.Boss, "boss-stomp"), 1);
         Run(0.9f);
         Assert.Equal("boss-intro", level.Music.clip.name);
+        Assert.Equal(0.8f, level.Music.volume);
         RunUntil(() => level.Music.clip.name == "boss-fight", 1);
 
         var bossX = level.Boss.transform.position.x;

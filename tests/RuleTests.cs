@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static World;
@@ -73,20 +75,38 @@ public class RuleTests
         Assert.Equal(new[] { 0f, 0.3f, 0.6f, 0.9f, 1f }, percents.ConvertAll(p => (float)Math.Round(p, 2)));
     }
 
-    [Fact]
-    public void AOneClipSoundPackageRepeatsItsClip()
+    /// <summary>
+    /// Switches a sound player over a one-clip package on and runs it for that long.
+    /// </summary>
+    private static void PlayLaughs(SoundPlayerMode mode, float delay, float seconds)
     {
         var actor = Actor(null);
+        UnityEngine.Random.InitState(7);
         var sounds = actor.AddComponent<RandomSoundPlayerToggledBehavior>();
         sounds.Sounds = ScriptableObject.CreateInstance<AudioClipPackage>();
         Engine.Set(sounds.Sounds, "_clips", new[] { AudioClip.Create("laugh", 441, 1, 44100, false) });
-        sounds.Delay = 0.1f;
+        sounds.DelayMode = mode;
+        sounds.Delay = delay;
         Engine.Play();
         Engine.Step();
 
         sounds.ToggleOn();
-        Run(0.55f);
+        Run(seconds);
+    }
+
+    [Fact]
+    public void AOneClipSoundPackageRepeatsItsClip()
+    {
+        PlayLaughs(SoundPlayerMode.FixedRate, 0.1f, 0.55f);
         Assert.Equal(5, Played("laugh"));
+    }
+
+    [Fact]
+    public void ARandomizedRateDrawsANewDelayForEachClip()
+    {
+        PlayLaughs(SoundPlayerMode.RandomizedRate, 0.5f, 5);
+        var times = Regex.Matches(Log.ToString(), @"\[\s*([\d.]+)\] sound laugh").Select(m => double.Parse(m.Groups[1].Value)).ToArray();
+        Assert.True(times.Zip(times.Skip(1), (a, b) => Math.Round(b - a, 2)).Distinct().Count() > 1);
     }
 
     [Fact]

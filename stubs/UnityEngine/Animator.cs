@@ -71,6 +71,17 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Back to the default state, with no parameters set.
+        /// </summary>
+        internal void Rebind()
+        {
+            _bools.Clear();
+            _triggers.Clear();
+            _state = 0;
+            _time = 0;
+        }
+
+        /// <summary>
         /// Enters the states that the triggers set since the last step name, dropping the rest, then
         /// moves on in scaled time.
         /// </summary>

@@ -119,6 +119,7 @@ namespace UnityEngine
             time += Time.deltaTime;
             Input.NextFrame();
             RunStarts();
+            Send("FixedUpdate");
             Physics2D.Step(Time.deltaTime, Live<Rigidbody2D>(), Live<BoxCollider2D>());
             Send("Update");
             foreach (var behaviour in Live<MonoBehaviour>())
@@ -206,6 +207,25 @@ namespace UnityEngine
                 if (behaviour.started && behaviour.enabled && behaviour.live)
                 {
                     SendMessage(behaviour, message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// What was live under an object that goes inactive: as in Unity, its behaviours get
+        /// OnDisable and its animators return to their default state.
+        /// </summary>
+        internal static void Disable(IEnumerable<Behaviour> behaviours)
+        {
+            foreach (var behaviour in behaviours)
+            {
+                if (behaviour is Animator animator)
+                {
+                    animator.Rebind();
+                }
+                else
+                {
+                    SendMessage(behaviour, "OnDisable");
                 }
             }
         }

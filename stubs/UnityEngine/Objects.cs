@@ -47,6 +47,7 @@ namespace UnityEngine
                 return;
             }
 
+            var live = GetComponentsInTree<Behaviour>(false).Where(b => b.live && b.enabled).ToArray();
             activeSelf = value;
             if (value)
             {
@@ -58,6 +59,8 @@ namespace UnityEngine
                 {
                     behaviour.StopAllCoroutines();
                 }
+
+                Engine.Disable(live);
             }
         }
 
@@ -180,17 +183,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        /// <summary>
-        /// Stops the running coroutines made by the method of that name.
-        /// </summary>
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var coroutine in _coroutines.Where(c => c.method == methodName))
-            {
-                coroutine.done = true;
-            }
-        }
-
         public void StopCoroutine(Coroutine coroutine)
         {
             coroutine.done = true;
@@ -231,15 +223,11 @@ namespace UnityEngine
         private double _resumeTime;
         private int _resumeFrame;
 
-        internal readonly string method;
         internal bool done;
 
         internal Coroutine(IEnumerator routine)
         {
             _routines.Push(routine);
-            // An iterator's class is named after its method, as in "<RunFadeMusic>d__42".
-            var typeName = routine.GetType().Name;
-            method = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
         }
 
         internal bool ready => !done && Engine.frame >= _resumeFrame && Engine.time >= _resumeTime;
