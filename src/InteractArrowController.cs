@@ -18,14 +18,18 @@ public class InteractArrowController : MonoBehaviour {
     _animator.SetTrigger("Show");
   }
 
+  public void Hide() {
+    // Already hidden: the trigger is not set again either.
+    if (!_visble) {
+      return;
+    }
+    _visble = false;
+    _animator.SetTrigger("Hide");
+  }
+
   void OnDisable() {
     // The animator returns to its default state while inactive, so Show must set its trigger again.
     _visble = false;
-  }
-
-  public void Hide() {
-    _visble = false;
-    _animator.SetTrigger("Hide");
   }
 
 }

@@ -76,9 +76,10 @@ public class JobTests
     {
         Start();
         Run(5.1f);
-        Hold(KeyCode.LeftArrow, 1.5f);
         var arrow = CurrentPlayer.GetComponentInChildren<InteractArrowController>();
         var bubble = CurrentPlayer.GetComponentInChildren<SpeechBubbleController>();
+        Assert.True(arrow.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime > 0.1f);
+        Hold(KeyCode.LeftArrow, 1.5f);
         Assert.True(InState(arrow, "arrow-shown"));
         Assert.True(arrow.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime > 0.1f);
 
