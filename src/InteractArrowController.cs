@@ -3,7 +3,7 @@ using UnityEngine;
 public class InteractArrowController : MonoBehaviour {
 
   private Animator _animator;
-  private bool _visble = false;
+  private bool _visible = false;
 
   void Start() {
     _animator = GetComponent<Animator>();
@@ -11,25 +11,25 @@ public class InteractArrowController : MonoBehaviour {
 
   public void Show() {
     // Already visible: the trigger is not set again, so the animation is not restarted.
-    if (_visble) {
+    if (_visible) {
       return;
     }
-    _visble = true;
+    _visible = true;
     _animator.SetTrigger("Show");
   }
 
   public void Hide() {
     // Already hidden: the trigger is not set again either.
-    if (!_visble) {
+    if (!_visible) {
       return;
     }
-    _visble = false;
+    _visible = false;
     _animator.SetTrigger("Hide");
   }
 
   void OnDisable() {
     // The animator returns to its default state while inactive, so Show must set its trigger again.
-    _visble = false;
+    _visible = false;
   }
 
 }
