@@ -25,11 +25,11 @@ public class InteractiveObjectSequence: InteractiveObject
     {
         // LastOrDefault means the last entry that can currently interact is the one started, not
         // the first. If none qualifies, the interaction completes at once.
-        var firstItem = _sequence.LastOrDefault(i => i.CanInteract());
-        if (firstItem != null)
+        var nextItem = _sequence.LastOrDefault(i => i.CanInteract());
+        if (nextItem != null)
         {
-            Debug.Log($"Interacting with {firstItem.name}");
-            firstItem.TryInteract(source);
+            Debug.Log($"Interacting with {nextItem.name}");
+            nextItem.TryInteract(source);
         }
         else
         {
