@@ -93,7 +93,7 @@ public class JumpingActor : MonoBehaviour
     private void AddJumpForce(float horizontal, float vertical)
     {
         // Force is applied at a point GroundedDistance below the pivot, near the feet.
-        _body.AddForceAtPosition(new Vector2(horizontal, vertical), (Vector2) (transform.position - new Vector3(0, GroundedDistance)), ForceMode2D.Impulse);
+        _body.AddForceAtPosition(new Vector2(horizontal, vertical), transform.position - new Vector3(0, GroundedDistance), ForceMode2D.Impulse);
     }
 
     private void OnDrawGizmos()
